@@ -1,0 +1,47 @@
+[System.Serializable]
+internal class PlayerData
+{
+    public long[] ballcount;
+    public int slotchance;
+    public int JpReward;
+    public int ballmode;
+    public long money;
+    public float[] abilityCharge;
+    public float pachinkoMultipler;
+    public float shootingRate;
+    public float slotbonus;
+    public int bonusLightUp;
+    public int bonusJp;
+    public int bonusBallAmount;
+    public bool[] bonusLights;
+    public int bonusTopPrice;
+    public bool[] pinballLights;
+    public int pinballLightsUp;
+    public int pinballJp;
+    public int pinballAmount;
+    public float pinballMultupler;
+    public bool[] UFObingo;
+    public int UfoJP;
+    public int UFOchance;
+    public float cannonrate;
+    public float shootingMultipler;
+    public int cannonDamage;
+    public float gameStealCharge;
+    public float openSCharge;
+    public float doubleGunCharge;
+    public float slotTrickCharge;
+    public int[] abilityLevel;
+    public string userName;
+    public string email;
+    public string password;
+    public int playerLevel;
+    public int tutorialProgression;
+    public int[] investment;
+    public double[] investmentTime;
+    public double[] shoptime;
+    public int[] shopItems;
+    public float volume;
+    public float volume2;
+    public int language;
+    public bool adsON;
+}
