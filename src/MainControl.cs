@@ -656,7 +656,7 @@ public class MainControl : MonoBehaviour {
                         }
                     }
                     else {
-                        flipperR.GetComponent<Rigidbody>().AddForceAtPosition(Vector3.up * 2000, flippepL.transform.position - Vector3.right * -100);
+                        flipperR.GetComponent<Rigidbody>().AddForceAtPosition(Vector3.up * 2000, flipperR.transform.position - Vector3.right * -100);
                         if (!flippersound.isPlaying) {
                             if (flipperR.localEulerAngles.z < 10)
                                 flippersound.Play();
@@ -767,7 +767,7 @@ public class MainControl : MonoBehaviour {
                             UI.GetChild(12).gameObject.SetActive(true);
                         }else if (uicalled == 5)
                         {
-                            UI.GetChild(14).gameObject.SetActive(true);
+                            UI.GetChild(13).gameObject.SetActive(true);
                         }
                         else if (uicalled ==6)
                         {

@@ -52,7 +52,7 @@ public class UIhandler : MonoBehaviour
                 }
                 else
                 {
-                    MainControl.uicalled = 4;
+                    MainControl.uicalled = 5;
                 }
             }
         }

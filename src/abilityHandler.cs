@@ -97,6 +97,7 @@ public class abilityHandler : MonoBehaviour
                             else
                             {
                                 abilityOn[i] = false;
+                                sound[i] = false;
                             }
                         }
                         else
@@ -207,7 +208,7 @@ public class abilityHandler : MonoBehaviour
     {
         for (int i = 0; i < 4; i++)
         {
-            transform.GetChild(i).localRotation = Quaternion.Euler(Vector3.zero);
+            transform.GetChild(i + 4).localRotation = Quaternion.Euler(Vector3.zero);
             direction[i] = false;
             active[i] = false;
             abilityOn[i] = false;

@@ -225,7 +225,7 @@ public class investmentHander : MonoBehaviour
                 if (trans < -19.5f)
                 {
 
-                    float number = 1 - (19.5f - trans);
+                    float number = 1 - (-19.5f - trans);
                     if (number > 0.01f)
                     {
                         scales.Set(number, number, number);
@@ -247,9 +247,7 @@ public class investmentHander : MonoBehaviour
                                 allbar[i].GetChild(1).GetChild(0).GetComponent<Image>().sprite = investmentSpirites[numberInIndex];
                                 if (friendScroll.currentTime != 0)
                                 {
-                                    // Unlike the other two countdowns, timePassed is subtracted
-                                    // here from the gap as well as from the result.
-                                    float gap = (float)(friendScroll.currentTime - investmentTime[numberInIndex]) - (int)playFab.timePassed;
+                                    float gap = (float)(friendScroll.currentTime - investmentTime[numberInIndex]);
                                     int time = Mathf.RoundToInt(adjustments.coolDown[numberInIndex] * upgrade1) - Mathf.RoundToInt(gap / 0.0000120f) - (int)playFab.timePassed;
                                     int min = time / 60;
                                     int second = time % 60;

@@ -25,7 +25,7 @@ public class shophandler : MonoBehaviour
         timepassed = 0;
         setShop();
 
-        for(int i = 0; i < 3; i++)
+        for(int i = 0; i < 4; i++)
         {
             setMenu(i);
         }
@@ -189,7 +189,7 @@ public class shophandler : MonoBehaviour
 
     void minusTime()
     {
-        timepassed += Time.deltaTime/2;
+        timepassed += Time.deltaTime;
         for(int i = 0; i < 4; i++)
         {
             float time2 = (float)(time - shopTime[i]);

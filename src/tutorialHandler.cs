@@ -329,7 +329,7 @@ public class TutorialHandler : MonoBehaviour {
                 case 10:
                     if (direction) {
                         minigame1.gameObject.SetActive(true);
-                        minigame1.GetChild(0).GetComponent<Text>().text = adjustments.languageMessages.tutorialString[9];
+                        minigame1.GetChild(0).GetComponent<Text>().text = adjustments.languageMessages.tutorialString[10];
                         minigame1.localScale = Vector3.SmoothDamp(minigame1.localScale, Vector3.one, ref reference, 0.5f);
                         time += Time.deltaTime;
                         if (time > 10) {
