@@ -169,6 +169,7 @@ public class Adshandler : MonoBehaviour
         }
         this.currentButton.gameObject.SetActive(false);
         notice.SetActive(true);
+        rateUs = false;
         int payout;
         switch(mode)
         {

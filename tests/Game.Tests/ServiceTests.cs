@@ -216,7 +216,7 @@ public class ServiceTests : IDisposable
         Assert.NotNull(Offered(ads));
     }
 
-    // Job 21: a page ad keeps the gates shut until it closes, then the next one loads; none ready releases them at once; rate us opens the store page.
+    // Job 21: a page ad keeps the gates shut until it closes, then the next one loads; none ready releases them at once; rate us opens the store page, and a later offer's yes plays the video again.
     [Fact]
     public void Ads_page_ads_and_rate_us()
     {
@@ -245,6 +245,11 @@ public class ServiceTests : IDisposable
         ads.YestoAds();
         Assert.False(ads.notice.activeSelf);
         Assert.Contains("OpenURL: market://details?id=", log.ToString());
+        ads.AdsStart(0);
+        ads.clickAds();
+        ads.YestoAds();
+        EngineHost.Run(4);
+        Assert.Equal(500, ballCounter.ballcount[0]);
     }
 
     // Job 22: register from the first-launch panel; a refused one leaves it open with the reason, a retry signs in, saves and closes it into the tutorial.
