@@ -8,12 +8,6 @@ using Random = UnityEngine.Random;
 
 public class MiniGameTests
 {
-    public class Seen : MonoBehaviour
-    {
-        public static List<GameObject> all = new List<GameObject>();
-        void Awake() { all.Add(gameObject); }
-    }
-
     MainControl mc;
 
     public MiniGameTests()
