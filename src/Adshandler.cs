@@ -167,6 +167,7 @@ public class Adshandler : MonoBehaviour
         {
             MainControl.homemenu = true;
         }
+        StopCoroutine("AdsMove");
         this.currentButton.gameObject.SetActive(false);
         notice.SetActive(true);
         rateUs = false;

@@ -62,7 +62,7 @@ public class InGameSignInHander : MonoBehaviour
                 back = false;
                 // Relies on the hierarchy: the home menu handler is child 4 of the grandparent.
                 transform.parent.parent.GetChild(4).GetComponent<homeMenuHandler>().setMenu(1);
-                Destroy(gameObject);
+                gameObject.SetActive(false);
 
             }
 
@@ -154,7 +154,7 @@ public class InGameSignInHander : MonoBehaviour
     }
 
     /// <summary>
-    /// Only starts the shrink; the menu switch and destroy happen in Update once scale reaches
+    /// Only starts the shrink; the menu switch and close happen in Update once scale reaches
     /// zero.
     /// </summary>
     public void backgame()

@@ -409,8 +409,8 @@ public class UFOmechanism : MonoBehaviour {
         if (!checkflag) {
             sucksound.Play();
             checkflag = true;
-            // checkSucking runs once, 1 second later; if nothing has been sucked in by then the
-            // attempt ends with the try-again sound.
+            // checkSucking runs once, 1 second later, unless the attempt resets first; if nothing
+            // has been sucked in by then the attempt ends with the try-again sound.
             Invoke("checkSucking", 1f);
         }
         if (resetC) {
@@ -435,6 +435,7 @@ public class UFOmechanism : MonoBehaviour {
     }
 
     void reset() {
+        CancelInvoke("checkSucking");
         time = 0;
         touch = false;
         clawDirection = true;

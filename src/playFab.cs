@@ -6,8 +6,9 @@ using UnityEngine;
 
 /// <summary>
 /// Data manager: loads the save at start (or sets up a new player), saves it to a file and to the
-/// PlayFab account, and registers or logs in. playfabString: 0 registered, 1 logged in,
-/// 2 register failed, 3 login failed (the reason follows), 4 an investment is ready.
+/// PlayFab account, registers or logs in, and keeps the account's friends list. playfabString:
+/// 0 registered, 1 logged in, 2 register failed, 3 login failed (the reason follows), 4 an
+/// investment is ready.
 /// </summary>
 public class playFab : MonoBehaviour
 {
@@ -17,6 +18,7 @@ public class playFab : MonoBehaviour
     public string exisitingEmail = "NONE", existingPassword = "NONE";
     public settingHandler settings;
     public firstEntryHandler firstEntry;
+    public friendScroll friendList;
     bool quiet; // the login from the save shows no welcome message
 
     string FilePath { get { return Path.Combine(Application.persistentDataPath, "playerData.json"); } }
@@ -124,10 +126,58 @@ public class playFab : MonoBehaviour
                 loaded = true;
                 if (!quiet) messageHander.messages.Add(adjustments.languageMessages.playfabString[message]);
                 SaveGame();
+                LoadFriends();
                 if (firstTime && firstEntry != null) firstEntry.backgame();
                 Done();
             }, e => Failed(message + 2, e));
         }, e => Failed(message + 2, e));
+    }
+
+    // The friends list's name input hands the typed name here: add that user as a friend and reload
+    // the list, or queue the server's reason. Either way the input closes.
+    public void AddFriend(string friendName)
+    {
+        var request = new AddFriendRequest { FriendUsername = friendName };
+        PlayFabClientAPI.AddFriend(request, r =>
+        {
+            friendScroll.nameUp = false;
+            LoadFriends();
+        }, e =>
+        {
+            messageHander.messages.Add(e.ErrorMessage);
+            friendScroll.nameUp = false;
+        });
+    }
+
+    // The account's friends into the list: names ("NONE" for the empty slots), the count, and each
+    // friend's level from that friend's saved game.
+    void LoadFriends()
+    {
+        PlayFabClientAPI.GetFriendsList(new GetFriendsListRequest(), r =>
+        {
+            friendScroll.numberOfFriend = System.Math.Min(r.Friends.Count, 10);
+            for (int i = 0; i < 10; i++)
+            {
+                friendScroll.friendlists[i] = i < friendScroll.numberOfFriend ? r.Friends[i].Username : "NONE";
+                friendScroll.friendLevel[i] = 0;
+            }
+            for (int i = 0; i < friendScroll.numberOfFriend; i++)
+            {
+                int slot = i;
+                PlayFabClientAPI.GetUserData(new GetUserDataRequest { PlayFabId = r.Friends[i].FriendPlayFabId }, u =>
+                {
+                    UserDataRecord record;
+                    if (u.Data.TryGetValue("save", out record)) friendScroll.friendLevel[slot] = JsonUtility.FromJson<PlayerData>(record.Value).playerLevel;
+                    ShowFriends();
+                }, e => Debug.Log("friend's data failed: " + e.ErrorMessage));
+            }
+            ShowFriends();
+        }, e => Debug.Log("friends list failed: " + e.ErrorMessage));
+    }
+
+    void ShowFriends()
+    {
+        if (friendList != null) friendList.setFriends();
     }
 
     void Failed(int message, PlayFabError error)

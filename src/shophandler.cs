@@ -146,7 +146,6 @@ public class shophandler : MonoBehaviour
                 investmentHander.investmentTime[shopitems[i]] = friendScroll.currentTime + playFab.timePassed * .000012f;
 
                 shopitems[i] = -1;
-                time = DateTime.Now.ToOADate();
 
 
                 notice.SetActive(true);

@@ -1,7 +1,10 @@
-// Stand-in for the PlayFab client SDK: the client calls playFab makes, served by a small title
-// server held in memory for the run. Every answer arrives on a later frame (EngineHost.Post).
+// Stand-in for the PlayFab client SDK: the client calls playFab makes, served by a small title server
+// whose accounts live in one JSON file in PLAYFAB_TITLE_DIR (else a folder under the user's home), so
+// they last between launches. Every answer arrives on a later frame (EngineHost.Post).
 using System;
 using System.Collections.Generic;
+using System.IO;
+using Newtonsoft.Json;
 using PlayFab.ClientModels;
 using UnityEngine;
 
@@ -9,15 +12,40 @@ namespace PlayFab
 {
     public static class PlayFabClientAPI
     {
-        class Account { public string name, email, password; public Dictionary<string, string> data = new Dictionary<string, string>(); }
+        class Account
+        {
+            public string id, name, email, password;
+            public Dictionary<string, string> data = new Dictionary<string, string>();
+            public List<string> friends = new List<string>();
+        }
         class Refused : Exception { public Refused(string why) : base(why) { } }
 
-        static readonly List<Account> accounts = new List<Account>();
-        static Account session;
+        static string session; // the signed-in account's PlayFab id; EngineHost.Reset ends the session
 
         static PlayFabClientAPI()
         {
-            EngineHost.Resetting += () => { accounts.Clear(); session = null; };
+            EngineHost.Resetting += () => session = null;
+        }
+
+        static string TitleFile
+        {
+            get
+            {
+                var dir = Environment.GetEnvironmentVariable("PLAYFAB_TITLE_DIR");
+                if (string.IsNullOrEmpty(dir)) dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".pachinko-title");
+                Directory.CreateDirectory(dir);
+                return Path.Combine(dir, "title.json");
+            }
+        }
+
+        static List<Account> Load()
+        {
+            return File.Exists(TitleFile) ? JsonConvert.DeserializeObject<List<Account>>(File.ReadAllText(TitleFile)) : new List<Account>();
+        }
+
+        static void Store(List<Account> accounts)
+        {
+            File.WriteAllText(TitleFile, JsonConvert.SerializeObject(accounts, Formatting.Indented));
         }
 
         public static void RegisterPlayFabUser(RegisterPlayFabUserRequest request, Action<RegisterPlayFabUserResult> resultCallback, ErrorCallback errorCallback)
@@ -28,10 +56,13 @@ namespace PlayFab
                 if (name.Length < 3 || name.Length > 20) throw new Refused("Username must be between 3 and 20 characters.");
                 if (!email.Contains("@")) throw new Refused("Email address is not valid.");
                 if (password.Length < 6) throw new Refused("Password must be at least 6 characters.");
-                if (Find(a => Same(a.email, email)) != null) throw new Refused("Email address already exists.");
-                if (Find(a => Same(a.name, name)) != null) throw new Refused("Username not available.");
-                session = new Account { name = name, email = email, password = password };
-                accounts.Add(session);
+                var accounts = Load();
+                if (accounts.Exists(a => Same(a.email, email))) throw new Refused("Email address already exists.");
+                if (accounts.Exists(a => Same(a.name, name))) throw new Refused("Username not available.");
+                var account = new Account { id = Guid.NewGuid().ToString("N").Substring(0, 16).ToUpperInvariant(), name = name, email = email, password = password };
+                accounts.Add(account);
+                Store(accounts);
+                session = account.id;
                 return new RegisterPlayFabUserResult();
             }, resultCallback, errorCallback);
         }
@@ -40,10 +71,10 @@ namespace PlayFab
         {
             Serve(() =>
             {
-                Account account = Find(a => Same(a.email, request.Email ?? ""));
+                Account account = Load().Find(a => Same(a.email, request.Email ?? ""));
                 if (account == null) throw new Refused("User not found.");
                 if (account.password != request.Password) throw new Refused("Invalid email address or password.");
-                session = account;
+                session = account.id;
                 return new LoginResult();
             }, resultCallback, errorCallback);
         }
@@ -52,24 +83,60 @@ namespace PlayFab
         {
             Serve(() =>
             {
-                foreach (var pair in request.Data) SignedIn().data[pair.Key] = pair.Value;
+                var accounts = Load();
+                Account account = SignedIn(accounts);
+                foreach (var pair in request.Data) account.data[pair.Key] = pair.Value;
+                Store(accounts);
                 return new UpdateUserDataResult();
             }, resultCallback, errorCallback);
         }
 
+        // The signed-in player's data, or another player's by PlayFab id.
         public static void GetUserData(GetUserDataRequest request, Action<GetUserDataResult> resultCallback, ErrorCallback errorCallback)
         {
             Serve(() =>
             {
+                var accounts = Load();
+                Account account = SignedIn(accounts);
+                if (request.PlayFabId != null) account = accounts.Find(a => a.id == request.PlayFabId);
+                if (account == null) throw new Refused("User not found.");
                 var data = new Dictionary<string, UserDataRecord>();
-                foreach (var pair in SignedIn().data) data[pair.Key] = new UserDataRecord { Value = pair.Value };
+                foreach (var pair in account.data) data[pair.Key] = new UserDataRecord { Value = pair.Value };
                 return new GetUserDataResult { Data = data };
             }, resultCallback, errorCallback);
         }
 
         public static void GetTime(GetTimeRequest request, Action<GetTimeResult> resultCallback, ErrorCallback errorCallback)
         {
-            Serve(() => { SignedIn(); return new GetTimeResult { Time = DateTime.UtcNow }; }, resultCallback, errorCallback);
+            Serve(() => { SignedIn(Load()); return new GetTimeResult { Time = DateTime.UtcNow }; }, resultCallback, errorCallback);
+        }
+
+        public static void AddFriend(AddFriendRequest request, Action<AddFriendResult> resultCallback, ErrorCallback errorCallback)
+        {
+            Serve(() =>
+            {
+                var accounts = Load();
+                Account account = SignedIn(accounts);
+                Account friend = accounts.Find(a => Same(a.name, request.FriendUsername ?? ""));
+                if (friend == null) throw new Refused("User not found.");
+                if (friend == account) throw new Refused("You can't add yourself as a friend.");
+                if (account.friends.Contains(friend.id)) throw new Refused("User is already a friend.");
+                account.friends.Add(friend.id);
+                Store(accounts);
+                return new AddFriendResult();
+            }, resultCallback, errorCallback);
+        }
+
+        public static void GetFriendsList(GetFriendsListRequest request, Action<GetFriendsListResult> resultCallback, ErrorCallback errorCallback)
+        {
+            Serve(() =>
+            {
+                var accounts = Load();
+                var friends = new List<FriendInfo>();
+                foreach (string id in SignedIn(accounts).friends)
+                    friends.Add(new FriendInfo { FriendPlayFabId = id, Username = accounts.Find(a => a.id == id).name });
+                return new GetFriendsListResult { Friends = friends };
+            }, resultCallback, errorCallback);
         }
 
         // The server handles the request now; its answer is delivered at the start of the next frame.
@@ -85,13 +152,13 @@ namespace PlayFab
             });
         }
 
-        static Account SignedIn()
+        static Account SignedIn(List<Account> accounts)
         {
-            if (session == null) throw new Refused("Must be logged in to call this method.");
-            return session;
+            Account account = session == null ? null : accounts.Find(a => a.id == session);
+            if (account == null) throw new Refused("Must be logged in to call this method.");
+            return account;
         }
 
-        static Account Find(Predicate<Account> match) { return accounts.Find(match); }
         static bool Same(string a, string b) { return string.Equals(a, b, StringComparison.OrdinalIgnoreCase); }
     }
 }

@@ -10,7 +10,7 @@ namespace UnityEngine
     public static class EngineHost
     {
         internal class Pending { public MonoBehaviour owner; public string method; public double due; }
-        internal class Routine { public MonoBehaviour owner; public IEnumerator it; public long frame; public bool dead; }
+        internal class Routine { public MonoBehaviour owner; public string method; public IEnumerator it; public long frame; public bool dead; }
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<Object> destroyQueue = new List<Object>();
@@ -127,9 +127,9 @@ namespace UnityEngine
             c.destroyed = true;
         }
 
-        internal static void StartRoutine(MonoBehaviour m, IEnumerator it)
+        internal static void StartRoutine(MonoBehaviour m, IEnumerator it, string method = null)
         {
-            var r = new Routine { owner = m, it = it };
+            var r = new Routine { owner = m, method = method, it = it };
             routines.Add(r);
             Advance(r);
         }
@@ -139,9 +139,9 @@ namespace UnityEngine
             catch (Exception e) { r.dead = true; LogException(e); }
             r.frame = frame + 1;
         }
-        internal static void StopRoutines(MonoBehaviour m)
+        internal static void StopRoutines(MonoBehaviour m, string method = null)
         {
-            foreach (var r in routines) if (ReferenceEquals(r.owner, m)) r.dead = true;
+            foreach (var r in routines) if (ReferenceEquals(r.owner, m) && (method == null || r.method == method)) r.dead = true;
         }
 
         // Calls a message method by name whatever its access, as Unity does; a value goes to a one-parameter method.

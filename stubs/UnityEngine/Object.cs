@@ -217,13 +217,16 @@ namespace UnityEngine
         }
 
         public void Invoke(string methodName, float time) => EngineHost.invokes.Add(new EngineHost.Pending { owner = this, method = methodName, due = EngineHost.time + time });
-        public void StartCoroutine(string methodName) => StartCoroutine(EngineHost.Call(this, methodName) as IEnumerator);
-        public void StartCoroutine(IEnumerator routine)
+        public void CancelInvoke(string methodName) => EngineHost.invokes.RemoveAll(p => ReferenceEquals(p.owner, this) && p.method == methodName);
+        public void StartCoroutine(string methodName) => StartCoroutine(EngineHost.Call(this, methodName) as IEnumerator, methodName);
+        public void StartCoroutine(IEnumerator routine) => StartCoroutine(routine, null);
+        void StartCoroutine(IEnumerator routine, string methodName)
         {
             if (routine == null) return;
             if (!gameObject.activeInHierarchy) { Debug.Log("Coroutine couldn't be started because the game object '" + name + "' is inactive!"); return; }
-            EngineHost.StartRoutine(this, routine);
+            EngineHost.StartRoutine(this, routine, methodName);
         }
+        public void StopCoroutine(string methodName) => EngineHost.StopRoutines(this, methodName);
         public void StopAllCoroutines() => EngineHost.StopRoutines(this);
         public static void print(object message) => Debug.Log(message);
     }

@@ -524,18 +524,23 @@ public class MenuTests
         Assert.Contains(range - 1, drawn);
     }
 
-    // Job 19, issue 8 item 7: the open shop counts whole seconds; after five minutes offers expire and are redrawn.
+    // Job 19, issue 8 item 7, issue 11 item 1: the open shop counts whole seconds; a purchase (a second later by the wall clock) leaves the other countdowns; after five minutes offers expire and are redrawn.
     [Fact]
     public void ShopCountsWholeSecondsAndOffersExpire()
     {
         var s = Shop();
         s.gameObject.SetActive(true);
-        double first = shophandler.shopTime[0];
+        double first = shophandler.shopTime[1];
         EngineHost.Run(10, 1f);
-        Assert.Equal(("04:50", "04:50"), (Slot(s, 0, 1), Slot(s, 3, 1)));
+        Assert.Equal(("04:50", "04:50"), (Slot(s, 1, 1), Slot(s, 3, 1)));
+        homeMenuHandler.money = 5000;
+        System.Threading.Thread.Sleep(1000);
+        s.buy(0);
+        EngineHost.Step(0f);
+        Assert.Equal(("04:50", "04:50"), (Slot(s, 1, 1), Slot(s, 3, 1)));
         EngineHost.Run(291, 1f);
-        Assert.True(shophandler.shopTime[0] > first && shophandler.shopTime[3] > first);
-        Assert.Equal("04:59", Slot(s, 0, 1));
+        Assert.True(shophandler.shopTime[1] > first && shophandler.shopTime[3] > first);
+        Assert.Equal("04:59", Slot(s, 1, 1));
     }
 
     // Issue 8 item 8: opening the shop refreshes the real-money slot too (coin offer or no-ads offer).

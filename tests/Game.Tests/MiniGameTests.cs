@@ -141,7 +141,7 @@ public class MiniGameTests
         return u;
     }
 
-    [Fact] // job 7: balls come out, the claw follows the touch, drops, rises; a sucked prize marks its cell; the last attempt pays full lines
+    [Fact] // job 7: balls come out, the claw follows the touch, drops, rises; a sucked prize marks its cell; a drag at once gets its own suction window (issue 11); the last attempt pays full lines
     public void Ufo_ClawCatchesPrizeAndFullLinesPayWhenAttemptsRunOut()
     {
         Board();
@@ -174,7 +174,6 @@ public class MiniGameTests
         Assert.True(balls[0] == null);
         Assert.Equal(1, UFOmechanism.gamechance);
 
-        Run(50);
         Hold(-3, 3, 10);
         Release();
         Hit(grab, "OnTriggerEnter", balls[1]);

@@ -22,6 +22,8 @@ public class ServiceTests : IDisposable
     {
         EngineHost.Reset();
         NewDevice();
+        Environment.SetEnvironmentVariable("PLAYFAB_TITLE_DIR", dirs[0] + "-title");
+        dirs.Add(dirs[0] + "-title");
         Statics();
         typeof(Purchaser).GetField("m_StoreController", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         UnityEngine.Random.InitState(3);
@@ -94,13 +96,11 @@ public class ServiceTests : IDisposable
         EngineHost.Step();
     }
 
-    // Quit (saves), the old scene gone, a fresh process's statics, a new start; on a new device the data folder is empty.
+    // Quit (saves), the old process gone (scene, PlayFab session), a fresh process's statics, a new start; on a new device the data folder is empty.
     void Restart(bool newDevice)
     {
         EngineHost.Quit();
-        UnityEngine.Object.Destroy(pf.gameObject);
-        if (first) UnityEngine.Object.Destroy(first.gameObject);
-        EngineHost.Step();
+        EngineHost.Reset();
         if (newDevice) NewDevice();
         Statics();
         Boot();
@@ -109,6 +109,18 @@ public class ServiceTests : IDisposable
     void First(int mode, string name, string email, string password)
     {
         first.setEntryMode(mode); first.setName(name); first.setEmail(email); first.setPassword(password); first.registerAccountorLogin();
+    }
+
+    // The home screen around the in-game panel: child 4 the home menu, child 5 the profile (3 names, 4 money, 8 the panel, hidden).
+    homeMenuHandler HomeWith(InGameSignInHander panel)
+    {
+        var ui = new GameObject("UI");
+        for (int i = 0; i < 4; i++) Kid(ui);
+        var home = Kid(ui); home.SetActive(false);
+        var prof = Kid(ui);
+        for (int i = 0; i < 8; i++) { var k = Kid(prof); if (i == 3 || i == 4) { Kid(k, typeof(Text)); Kid(k, typeof(Text)); } }
+        panel.transform.SetParent(prof.transform);
+        return home.AddComponent<homeMenuHandler>();
     }
 
     static void Press(InGameSignInHander p, int mode, string email, string password)
@@ -160,7 +172,7 @@ public class ServiceTests : IDisposable
         Assert.Equal(adjustments.levelRequirement[3] / 2, homeMenuHandler.money);
     }
 
-    // Job 21: an offer drops a popping reward button, tapping it states the reward, yes plays the AdMob video and pays cash by level; AdMob used up, Unity Ads plays and pays balls.
+    // Job 21: an offer drops a popping reward button, tapping it states the reward, yes plays the AdMob video and pays cash by level; AdMob used up, Unity Ads plays and pays balls; the next button falls at 3 units/s alone (issue 11).
     [Fact]
     public void Ads_offer_tap_and_yes_pays_by_mode()
     {
@@ -194,6 +206,11 @@ public class ServiceTests : IDisposable
         Assert.Equal(500, ballCounter.ballcount[1]);
         Assert.Equal(100, homeMenuHandler.money);
         Assert.False(ads.notice.activeSelf);
+        ads.AdsStart(0);
+        var next = Offered(ads).transform;
+        float top = next.localPosition.y;
+        EngineHost.Run(50);
+        Assert.InRange(top - next.localPosition.y, 2.7f, 3.01f);
     }
 
     // Job 21: no ad ready, no button; a button nobody taps falls to the bottom, hides and frees the slot for the next offer.
@@ -286,7 +303,7 @@ public class ServiceTests : IDisposable
         Assert.Equal(12, TutorialHandler.tutorialLevel);
     }
 
-    // Job 22: a guest from the first-launch panel; in game a wrong password leaves them signed out with the reason and the button usable; a retry logs in and keeps this device's progress.
+    // Job 22: a guest from the first-launch panel; in game a wrong password leaves them signed out with the reason and the button usable; BACK closes the panel and SIGN IN opens it again (issue 11); a retry logs in and keeps this device's progress.
     [Fact]
     public void Account_guest_then_in_game_login()
     {
@@ -305,7 +322,10 @@ public class ServiceTests : IDisposable
         Assert.True(first == null);
 
         homeMenuHandler.money = 300;
-        var panel = Panel<InGameSignInHander>(true);
+        var panel = Panel<InGameSignInHander>(false);
+        var home = HomeWith(panel);
+        home.setSignIn();
+        EngineHost.Run(100);
         Press(panel, 1, "bob@x.io", "wrong12");
         Assert.True(InGameSignInHander.pending);
         EngineHost.Run(2);
@@ -315,6 +335,12 @@ public class ServiceTests : IDisposable
         Assert.StartsWith(L.playfabString[3], messageHander.messages.Last());
         Assert.Contains("password", messageHander.messages.Last());
         Assert.Equal(L.SigninString[8], Label(panel.signUp));
+        panel.backgame();
+        EngineHost.Run(100);
+        Assert.False(panel.gameObject.activeSelf);
+        home.setSignIn();
+        EngineHost.Run(100);
+        Assert.Equal(1f, panel.transform.localScale.x, 1);
         Press(panel, 1, "bob@x.io", "secret1");
         EngineHost.Run(4);
         Assert.True(playFab.loggedIn);
@@ -479,6 +505,48 @@ public class ServiceTests : IDisposable
         Assert.Equal("F0/0", Bar(f, 0));
         Assert.Equal(0, friendScroll.currentHolding[0]);
         Assert.Equal(7f, f.allbar[0].localPosition.y, 3);
+    }
+
+    // Job 25 (issue 12): a friend added by name shows with the level from its saved game and counts (an investment is ready at 95% of its cooldown); an unknown name changes nothing and queues the reason; a new start signs in quietly and shows the friend again.
+    [Fact]
+    public void Friends_added_by_name_show_count_and_come_back()
+    {
+        Boot();
+        First(0, "Dan", "dan@x.io", "secret1");
+        EngineHost.Run(4);
+        homeMenuHandler.level = 5;
+        Restart(true);
+        First(0, "Eve", "eve@x.io", "secret1");
+        EngineHost.Run(6);
+        Assert.Equal(Enumerable.Repeat("NONE", 10), friendScroll.friendlists);
+        var f = Friends();
+        pf.friendList = f;
+        investmentHander.investments[0] = 1;
+        investmentHander.investmentTime[0] = friendScroll.currentTime - adjustments.coolDown[0] * 0.97 * 0.000012;
+        EngineHost.Step();
+        Assert.False(playFab.investmentMessage);
+
+        f.bringNameInput();
+        pf.AddFriend("Dan");
+        EngineHost.Run(4);
+        Assert.False(friendScroll.nameUp);
+        Assert.Equal(1, friendScroll.numberOfFriend);
+        Assert.Equal(new[] { "Dan/5", "NONE/0" }, new[] { Bar(f, 0), Bar(f, 1) });
+        Assert.True(playFab.investmentMessage);
+        Assert.Equal(L.playfabString[4], messageHander.messages.Last());
+
+        f.bringNameInput();
+        pf.AddFriend("Nobody");
+        EngineHost.Run(4);
+        Assert.False(friendScroll.nameUp);
+        Assert.Equal("User not found.", messageHander.messages.Last());
+        Assert.Equal((1, "Dan/5"), (friendScroll.numberOfFriend, Bar(f, 0)));
+
+        Restart(false);
+        EngineHost.Run(6);
+        Assert.Equal("Eve", playFab.UserName);
+        Assert.Equal(new[] { "Dan", "NONE" }, friendScroll.friendlists.Take(2));
+        Assert.Equal((5, 1), (friendScroll.friendLevel[0], friendScroll.numberOfFriend));
     }
 
     // Job 25: the add-friend prompt opens only for a signed-in player whose list is not full; otherwise the notice says why.
