@@ -112,8 +112,7 @@ public class playFab : MonoBehaviour
             timePassed = 0;
             PlayFabClientAPI.GetUserData(new GetUserDataRequest(), u =>
             {
-                UserDataRecord record;
-                PlayerData account = u.Data.TryGetValue("save", out record) ? JsonUtility.FromJson<PlayerData>(record.Value) : null;
+                PlayerData account = Saved(u);
                 if (firstTime && account != null)
                 {
                     Sync(account, false);
@@ -166,13 +165,20 @@ public class playFab : MonoBehaviour
                 int slot = i;
                 PlayFabClientAPI.GetUserData(new GetUserDataRequest { PlayFabId = r.Friends[i].FriendPlayFabId }, u =>
                 {
-                    UserDataRecord record;
-                    if (u.Data.TryGetValue("save", out record)) friendScroll.friendLevel[slot] = JsonUtility.FromJson<PlayerData>(record.Value).playerLevel;
+                    PlayerData saved = Saved(u);
+                    if (saved != null) friendScroll.friendLevel[slot] = saved.playerLevel;
                     ShowFriends();
                 }, e => Debug.Log("friend's data failed: " + e.ErrorMessage));
             }
             ShowFriends();
         }, e => Debug.Log("friends list failed: " + e.ErrorMessage));
+    }
+
+    // The saved game in an account's data, or null when it has none.
+    static PlayerData Saved(GetUserDataResult u)
+    {
+        UserDataRecord record;
+        return u.Data.TryGetValue("save", out record) ? JsonUtility.FromJson<PlayerData>(record.Value) : null;
     }
 
     void ShowFriends()

@@ -40,7 +40,8 @@ namespace PlayFab
 
         static List<Account> Load()
         {
-            return File.Exists(TitleFile) ? JsonConvert.DeserializeObject<List<Account>>(File.ReadAllText(TitleFile)) : new List<Account>();
+            string file = TitleFile;
+            return File.Exists(file) ? JsonConvert.DeserializeObject<List<Account>>(File.ReadAllText(file)) : new List<Account>();
         }
 
         static void Store(List<Account> accounts)

@@ -507,7 +507,7 @@ public class ServiceTests : IDisposable
         Assert.Equal(7f, f.allbar[0].localPosition.y, 3);
     }
 
-    // Job 25 (issue 12): a friend added by name shows with the level from its saved game and counts (an investment is ready at 95% of its cooldown); an unknown name changes nothing and queues the reason; a new start signs in quietly and shows the friend again.
+    // Job 25 (issue 12): a friend added by name shows with the level from its saved game and counts (an investment 97% through its cooldown is ready, the cooldown being 5% shorter); an unknown name changes nothing and queues the reason; a new start signs in quietly and shows the friend again.
     [Fact]
     public void Friends_added_by_name_show_count_and_come_back()
     {
