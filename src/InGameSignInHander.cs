@@ -18,6 +18,7 @@ public class InGameSignInHander : MonoBehaviour
     Vector3 reference3 = Vector3.zero;
     Vector3 referenece4 = Vector3.zero;
     Vector3 refence5 = Vector3.zero;
+    Vector3 reference6 = Vector3.zero;
     public Transform newUser, olduser, nameEntry, recoverPasswordEntry, signUp,Friends;
 
     bool inpos;
@@ -89,7 +90,7 @@ public class InGameSignInHander : MonoBehaviour
             if (entrymode == 0)
             {
 
-                newUser.localScale = Vector3.SmoothDamp(newUser.localScale, Vector3.one, ref reference, 0.3f);
+                newUser.localScale = Vector3.SmoothDamp(newUser.localScale, Vector3.one, ref reference6, 0.3f);
                 olduser.localScale = Vector3.SmoothDamp(olduser.localScale, buttonOriginal, ref refernence2, 0.3f);
                 nameEntry.localScale = Vector3.SmoothDamp(nameEntry.localScale, entryOriginal, ref reference3, 0.3f);
                 recoverPasswordEntry.localScale = Vector3.SmoothDamp(recoverPasswordEntry.localScale, Vector3.zero, ref referenece4, 0.3f);
@@ -98,7 +99,7 @@ public class InGameSignInHander : MonoBehaviour
             else if (entrymode == 1)
             {
 
-                newUser.localScale = Vector3.SmoothDamp(newUser.localScale, buttonOriginal, ref reference, 0.3f);
+                newUser.localScale = Vector3.SmoothDamp(newUser.localScale, buttonOriginal, ref reference6, 0.3f);
                 olduser.localScale = Vector3.SmoothDamp(olduser.localScale, Vector3.one, ref refernence2, 0.3f);
                 nameEntry.localScale = Vector3.SmoothDamp(nameEntry.localScale, Vector3.zero, ref reference3, 0.3f);
                 recoverPasswordEntry.localScale = Vector3.SmoothDamp(recoverPasswordEntry.localScale, passwordScale, ref referenece4, 0.3f);

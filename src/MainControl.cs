@@ -343,12 +343,14 @@ public class MainControl : MonoBehaviour {
         Adshandler.time += Time.deltaTime;
         // The home menu reuses the gate sequence. With no transit running it starts one to the
         // current mode with close preset, so the gates shut without loading a new mode. During a
-        // transit it waits until the gates are no longer closed.
+        // transit it waits until the gates are no longer closed, and a load already scheduled
+        // behind shut gates waits until the menu is closed.
         if(homemenu) {
             if (transit) {
                 if (!gateClosed)
                 {
                     close = true;
+                    CancelInvoke("GateOpen");
                     homemenu = false;
                 }
             } else {
@@ -592,18 +594,18 @@ public class MainControl : MonoBehaviour {
                 if (touchDown) {
                     if (UFOmechanism.ballout && !UFOmechanism.balloutPos && !UFOmechanism.gamestart&&UFOmechanism.gamechance>0) {
                         ufoMoveSound.Play();
-                        // The UFO claw only moves while its x stays inside -18 to 17 and the pivot
-                        // no longer follows the touch once it reaches an edge.
-                        if (UFOmachine.position.x > -18f) {
-                            if (UFOmachine.position.x < 17f) {
+                        // The UFO claw stays inside x -18 to 17: at an edge it only moves back
+                        // inwards, and the pivot always follows the touch.
+                        if (UFOmachine.position.x > -18f || a > 0) {
+                            if (UFOmachine.position.x < 17f || a < 0) {
                                 if (a > 0) {
                                     UFOmachine.Translate(Vector3.right * Time.deltaTime * 5);
                                 } else if (a < 0) {
                                     UFOmachine.Translate(Vector3.left * Time.deltaTime * 5);
                                 }
-                                transform.LookAt(touchVector, transform.up);
                             }
                         }
+                        transform.LookAt(touchVector, transform.up);
                         UFOmechanism.down = true;
                     }
                 }

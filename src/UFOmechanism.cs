@@ -244,7 +244,7 @@ public class UFOmechanism : MonoBehaviour {
 
     void downUfo() {
         if (!touch) {
-            movedownsound.Play();
+            if (!movedownsound.isPlaying) movedownsound.Play();
             baseUfo.Translate(Vector3.down * Time.deltaTime * 8f);
             // Below local y -42.7 the claw counts as having reached the bottom.
             if (baseUfo.localPosition.y < -42.7f) {
@@ -267,7 +267,7 @@ public class UFOmechanism : MonoBehaviour {
 
     void backCentre() {
         Vector3 ufoV = baseUfo.transform.localPosition;
-        movedownsound.Play();
+        if (!movedownsound.isPlaying) movedownsound.Play();
         // Returns horizontally within 0.5 units of the start x first, then rises; only then does
         // suction start.
         if (ufoV.x > originalPosition.x + 0.5f) {

@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Opens panels by child index; during a pending transit it records a uicalled code instead, and
-/// while the gate is closed nothing opens.
+/// Opens panels by child index; during a pending transit, or while the gates are opening, it
+/// records a uicalled code instead, and the panel opens once the gates have shut again.
 /// </summary>
 public class UIhandler : MonoBehaviour
 {
@@ -21,6 +21,10 @@ public class UIhandler : MonoBehaviour
                 MainControl.uicalled = 1;
             }
         }
+        else
+        {
+            MainControl.uicalled = 1;
+        }
 
     }
     public void settingUp(int index)
@@ -37,6 +41,10 @@ public class UIhandler : MonoBehaviour
             {
                 MainControl.uicalled = 3 + index;
             }
+        }
+        else
+        {
+            MainControl.uicalled = 3 + index;
         }
     }
     public void ballUp()

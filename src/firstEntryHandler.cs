@@ -17,6 +17,7 @@ public class firstEntryHandler : MonoBehaviour
     Vector3 refernence2 = Vector3.zero;
     Vector3 reference3 = Vector3.zero;
     Vector3 referenece4 = Vector3.zero;
+    Vector3 reference5 = Vector3.zero;
     public Transform newUser, olduser, nameEntry, recoverPasswordEntry, signUp;
 
     bool inpos;
@@ -45,8 +46,6 @@ public class firstEntryHandler : MonoBehaviour
     {
         if (!inpos)
         {
-            // Panel scale and newUser share reference, so both SmoothDamps alter the same
-            // velocity.
             transform.localScale = Vector3.SmoothDamp(transform.localScale, Vector3.one, ref reference, 0.3f);
 
             if (transform.localScale.x + 0.01 > 1)
@@ -93,7 +92,7 @@ public class firstEntryHandler : MonoBehaviour
             if (entrymode == 0)
             {
 
-                newUser.localScale = Vector3.SmoothDamp(newUser.localScale, Vector3.one, ref reference, 0.3f);
+                newUser.localScale = Vector3.SmoothDamp(newUser.localScale, Vector3.one, ref reference5, 0.3f);
                 olduser.localScale = Vector3.SmoothDamp(olduser.localScale, buttonOriginal, ref refernence2, 0.3f);
                 nameEntry.localScale = Vector3.SmoothDamp(nameEntry.localScale, entryOriginal, ref reference3, 0.3f);
                 recoverPasswordEntry.localScale = Vector3.SmoothDamp(recoverPasswordEntry.localScale, Vector3.zero, ref referenece4, 0.3f);
@@ -102,7 +101,7 @@ public class firstEntryHandler : MonoBehaviour
             else if (entrymode == 1)
             {
 
-                newUser.localScale = Vector3.SmoothDamp(newUser.localScale, buttonOriginal, ref reference, 0.3f);
+                newUser.localScale = Vector3.SmoothDamp(newUser.localScale, buttonOriginal, ref reference5, 0.3f);
                 olduser.localScale = Vector3.SmoothDamp(olduser.localScale, Vector3.one, ref refernence2, 0.3f);
                 nameEntry.localScale = Vector3.SmoothDamp(nameEntry.localScale, Vector3.zero, ref reference3, 0.3f);
                 recoverPasswordEntry.localScale = Vector3.SmoothDamp(recoverPasswordEntry.localScale, passwordScale, ref referenece4, 0.3f);

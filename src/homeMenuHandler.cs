@@ -422,9 +422,10 @@ public class homeMenuHandler : MonoBehaviour {
             {
                 ballCounter.ballcount[i] = tempExchange[i];
             }
-            // All three coin changes are applied at once. Each is relative to the money value at
-            // the time the menu opened.
+            // All three coin changes are applied at once and then cleared, so a second confirm
+            // pays nothing more.
             money = money + tempExchange[3] + tempExchange[4] + tempExchange[5];
+            tempExchange[3] = tempExchange[4] = tempExchange[5] = 0;
             uisounds.playUIsound(3);
             notice.SetActive(true);
             notice.transform.GetChild(0).GetComponent<Text>().text = adjustments.languageMessages.noticeString[1];
@@ -756,8 +757,6 @@ public class homeMenuHandler : MonoBehaviour {
     }
     // Use this for initialization
     void Start () {
-		// Every time this object starts, money is set to this fixed amount.
-		money = 88888888;
 	}
 	
 }

@@ -174,7 +174,7 @@ public class investmentHander : MonoBehaviour
                                     {
                                         secstrg = string.Empty + second;
                                     }
-                                    allbar[i].GetChild(0).GetComponent<Text>().text = string.Empty + minstrg + ":" + secstrg;
+                                    allbar[i].GetChild(0).GetComponent<Text>().text = time > 0 ? string.Empty + minstrg + ":" + secstrg : adjustments.languageMessages.investmentMenuString[0];
                                 }
                                 else
                                 {
@@ -269,7 +269,7 @@ public class investmentHander : MonoBehaviour
                                     {
                                         secstrg = string.Empty + second;
                                     }
-                                    allbar[i].GetChild(0).GetComponent<Text>().text = string.Empty + minstrg + ":" + secstrg;
+                                    allbar[i].GetChild(0).GetComponent<Text>().text = time > 0 ? string.Empty + minstrg + ":" + secstrg : adjustments.languageMessages.investmentMenuString[0];
                                 }
                                 else
                                 {

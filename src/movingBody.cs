@@ -126,20 +126,21 @@ public class movingBody : MonoBehaviour
         }
         else
         {
+            // Within one step of the centre counts as there.
+            float step = speed * Time.deltaTime;
             if (direction)
             {
-                if (trans.x > centre)
+                if (trans.x > centre + step)
                 {
                     transform.Translate(Vector3.right * speed * Time.deltaTime);
                 }
-                else if (trans.x < centre)
+                else if (trans.x < centre - step)
                 {
                     transform.Translate(Vector3.left * speed * Time.deltaTime);
                 }
                 else
                 {
-                    // The swap needs the position to equal the centre exactly; it moves to the
-                    // other axis and exchanges the stored centres.
+                    // At the centre it moves to the other axis and exchanges the stored centres.
                     direction = false;
                     changeDirection = false;
                     float temp = centre;
@@ -150,11 +151,11 @@ public class movingBody : MonoBehaviour
             }
             else
             {
-                if (trans.y > centre)
+                if (trans.y > centre + step)
                 {
                     transform.Translate(Vector3.back * speed * Time.deltaTime);
                 }
-                else if (trans.y < centre)
+                else if (trans.y < centre - step)
                 {
                     transform.Translate(Vector3.forward * speed * Time.deltaTime);
                 }

@@ -178,7 +178,7 @@ public class opening_loading : MonoBehaviour
         }
         else
         {
-            startcolor.a = startcolor.a;
+            startcolor.a = 0;
             start.color = startcolor;
         }
         // The doors only move after the wheel has backed down to y -16.4.

@@ -387,14 +387,14 @@ public class TutorialHandler : MonoBehaviour {
                         sadNotice.localScale = Vector3.SmoothDamp(sadNotice.localScale, Vector3.zero, ref reference, 0.5f);
                         sadP.Translate(Vector3.down * Time.deltaTime * 30f);
                         // Once it drops back below -82 both objects are destroyed and
-                        // tutorialLevel returns to 0, but initiate stays set, so step 0 runs again
-                        // against a controlTutorial that the opening chain may already have
-                        // destroyed.
+                        // tutorialLevel returns to 0; initiate stays set, so the opening chain
+                        // starts, unless it has already run and destroyed controlTutorial.
                         if (sadP.localPosition.y < -82f) {
                             Destroy(sadNotice.gameObject);
                             Destroy(sadP.gameObject);
                             tutorialLevel = 0;
                             direction = true;
+                            initiate = controlTutorial != null;
                         }
                     }
                     break;
@@ -461,17 +461,17 @@ public class TutorialHandler : MonoBehaviour {
         // Runs once when tutorialLevel is past 3 while the opening chain was active; only the
         // first branch whose object is found is destroyed.
         if (firstOn && tutorialLevel > 3) {
-            if (controlTutorial.gameObject != null) {
+            if (controlTutorial != null) {
                 Destroy(controlTutorial.gameObject);
-            } else if (target.gameObject != null) {
+            } else if (target != null) {
                 Destroy(target.gameObject);
                 Destroy(power.gameObject);
-            } else if (level1.gameObject != null) {
+            } else if (level1 != null) {
                 Destroy(level1.gameObject);
                 Destroy(level3.gameObject);
                 Destroy(level2.gameObject);
 
-            } else if (slot1.gameObject != null) {
+            } else if (slot1 != null) {
                 Destroy(slot1.gameObject);
                 Destroy(slot2.gameObject);
             }

@@ -46,13 +46,11 @@ public class wheelMechanism : MonoBehaviour
                     break;
                 case 4:
                     body.transform.GetChild(i).GetComponent<wheelTrigger>().reward = (int)(50f * MainControl.pachinkoMultiplier * special);
-                    // These labels show the unrounded product and may differ from the integer
-                    // reward.
-                    body.transform.GetChild(16 + i).GetComponent<TextMesh>().text = "+" + 50f * MainControl.pachinkoMultiplier * special;
+                    body.transform.GetChild(16 + i).GetComponent<TextMesh>().text = "+" + (int)(50f * MainControl.pachinkoMultiplier * special);
                     break;
                 case 5:
                     body.transform.GetChild(i).GetComponent<wheelTrigger>().reward = (int)(50f * MainControl.pachinkoMultiplier * special);
-                    body.transform.GetChild(16 + i).GetComponent<TextMesh>().text = "+" + 50f * MainControl.pachinkoMultiplier * special;
+                    body.transform.GetChild(16 + i).GetComponent<TextMesh>().text = "+" + (int)(50f * MainControl.pachinkoMultiplier * special);
                     break;
                 case 6:
                     body.transform.GetChild(i).GetComponent<wheelTrigger>().reward = (int)(10f * MainControl.pachinkoMultiplier * special);
@@ -187,6 +185,7 @@ public class wheelMechanism : MonoBehaviour
             time += Time.deltaTime;
             if (time > 1f)
             {
+                time = 0;
                 finish = false;
                 turning = false;
                 for (int i = 0; i < 16; i++)

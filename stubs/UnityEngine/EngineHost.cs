@@ -71,7 +71,7 @@ namespace UnityEngine
                 destroyQueue.RemoveAt(0);
                 if (o.destroyed) continue;
                 if (o is GameObject g) { g.transform._parent?.children.Remove(g.transform); Kill(g); }
-                else if (o is Component c && !(c is Transform)) { Kill(c); c.gameObject.components.Remove(c); }
+                else if (o is Component c && !(c is Transform)) { Kill(c); c.owner.components.Remove(c); }
                 else o.destroyed = true;
             }
         }

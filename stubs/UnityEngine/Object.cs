@@ -176,9 +176,17 @@ namespace UnityEngine
         }
     }
 
+    // As Unity, a destroyed component's object can't be reached any more.
+    public class MissingReferenceException : Exception { public MissingReferenceException(string message) : base(message) { } }
+
     public class Component : Object
     {
-        public GameObject gameObject { get; internal set; }
+        internal GameObject owner;
+        public GameObject gameObject
+        {
+            get => destroyed ? throw new MissingReferenceException("The object of type '" + GetType().Name + "' has been destroyed but you are still trying to access it.") : owner;
+            internal set => owner = value;
+        }
         public Transform transform => gameObject.transform;
         public override string name { get => gameObject.name; set => gameObject.name = value; }
         public T GetComponent<T>() => gameObject.GetComponent<T>();

@@ -592,4 +592,22 @@ public class BoardTests
         Assert.False(MainControl.gateClosed);
         Assert.Equal(0, MainControl.gameMode);
     }
+
+    [Fact] // issue 17 item 3: a moving piece sent back to its centre stops there and swaps to moving along y
+    public void MovingPiece_ReturnsToItsCentreAndSwapsAxes()
+    {
+        var piece = Go("piece").transform;
+        piece.rotation = Quaternion.Euler(-90, 180, 0);
+        var m = piece.gameObject.AddComponent<movingBody>();
+        m.speed = 3; m.range = 4; m.direction = m.willchange = true; m.bumper = false;
+        EngineHost.Run(30);
+        Assert.True(piece.position.x > 1.5f);
+        m.changeDirection = true;
+        EngineHost.Run(60);
+        Assert.False(m.direction || m.changeDirection);
+        Assert.Equal(0, piece.position.x, 0.061);
+        EngineHost.Run(20);
+        Assert.Equal(0, piece.position.x, 0.061);
+        Assert.True(Mathf.Abs(piece.position.y) > 1f);
+    }
 }

@@ -109,11 +109,11 @@ public class MenuTests
         EngineHost.Step();
     }
 
-    // Opens the home menu directly and lets its Start (which sets a fixed money) pass.
+    // Opens the home menu directly; its Start keeps the player's money (issue 17 item 7).
     void Open(long money, int level = 0)
     {
-        Build(); home.gameObject.SetActive(true); EngineHost.Step();
-        homeMenuHandler.money = money; homeMenuHandler.level = level;
+        Build(); homeMenuHandler.money = money; homeMenuHandler.level = level;
+        home.gameObject.SetActive(true); EngineHost.Step();
     }
 
     // Job 13: the menu waits out a held transit, opens behind the gates, slides in; profile; back returns game and music.
@@ -148,17 +148,35 @@ public class MenuTests
         Assert.Equal(0.5f, mc.bgm.volume, 1);
     }
 
-    // Rule: the menu opens at once, records code 1 during a held transit, opens nothing behind closed gates.
+    // Rule: the menu opens at once, records code 1 during a held transit or while the gates open (issue 17).
     [Theory]
     [InlineData(false, false, true, -1)]
     [InlineData(true, false, false, 1)]
-    [InlineData(false, true, false, -1)]
+    [InlineData(false, true, false, 1)]
     public void MenuButtonOpensDefersOrWaits(bool pending, bool gateClosed, bool opens, int code)
     {
         Build();
         MainControl.pendingTransit = pending; MainControl.gateClosed = gateClosed;
         uih.HomeMenuUP();
         Assert.Equal((true, opens, code), (MainControl.homemenu, home.gameObject.activeSelf, MainControl.uicalled));
+    }
+
+    // Job 13, issue 17: Home tapped while a reset's gates are shut before the board loads, or while they open again,
+    // opens the menu behind shut gates; back returns the game.
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void HomeTappedDuringAResetOpensBehindShutGates(bool opening)
+    {
+        Build();
+        mc.ResetGame();
+        for (int i = 0; i < 500 && !(opening ? MainControl.gateClosed : MainControl.close); i++) EngineHost.Step();
+        uih.HomeMenuUP();
+        EngineHost.Run(200);
+        Assert.Equal((true, false, true), (home.gameObject.activeSelf, mc.pachinkoMode.activeSelf, MainControl.transit));
+        home.setBackGame();
+        EngineHost.Run(600);
+        Assert.Equal((false, true, false), (home.gameObject.activeSelf, mc.pachinkoMode.activeSelf, MainControl.transit));
     }
 
     // Rule: the profile shortens money to K or M and offers sign-in only to a guest.
@@ -179,7 +197,7 @@ public class MenuTests
     Scrollbar Bar(int i) => Get<Scrollbar>(Exchange, 4 + i, 0);
     (string, string) Preview(int i, float bar) { Bar(i).value = bar; home.ExchangeBall(i); return (Say(Exchange, 4 + i, 1), Say(Exchange, 3, 0)); }
 
-    // Job 14: selling and buying preview on the bars (not while the menu grows); confirm applies both.
+    // Job 14: selling and buying preview on the bars (not while the menu grows); confirm applies both, once (issue 17 item 2).
     [Fact]
     public void ExchangePreviewsSaleAndPurchaseThenConfirmApplies()
     {
@@ -193,6 +211,8 @@ public class MenuTests
         home.confirmExchange();
         Assert.Equal(new long[] { 500, 275, 0 }, ballCounter.ballcount);
         Assert.Equal((275L, true, L.noticeString[1]), (homeMenuHandler.money, home.notice.activeSelf, Say(home.notice, 0)));
+        home.confirmExchange();
+        Assert.Equal((275L, 500L), (homeMenuHandler.money, ballCounter.ballcount[0]));
     }
 
     // Rule: the bar's ends sell every ball or spend every coin, and the locks open by level.

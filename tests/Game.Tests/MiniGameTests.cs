@@ -141,7 +141,7 @@ public class MiniGameTests
         return u;
     }
 
-    [Fact] // job 7: balls come out, the claw follows the touch, drops, rises; a sucked prize marks its cell; a drag at once gets its own suction window (issue 11); the last attempt pays full lines
+    [Fact] // job 7: balls come out, the claw follows the touch, drops, rises; a sucked prize marks its cell; a drag at once gets its own suction window (issue 11); held at the edge it comes back (issue 17); the last attempt pays full lines
     public void Ufo_ClawCatchesPrizeAndFullLinesPayWhenAttemptsRunOut()
     {
         Board();
@@ -174,7 +174,10 @@ public class MiniGameTests
         Assert.True(balls[0] == null);
         Assert.Equal(1, UFOmechanism.gamechance);
 
+        Hold(3, 3, 300);
+        float edge = claw.position.x;
         Hold(-3, 3, 10);
+        Assert.True(claw.position.x < edge - 0.5f);
         Release();
         Hit(grab, "OnTriggerEnter", balls[1]);
         Until(() => ufoTrigger.sucking);
@@ -596,6 +599,27 @@ public class MiniGameTests
         Run(1);
         Assert.Equal(1, MainControl.tutorialProgression);
         Assert.True(t.target == null && t.level1 == null && t.slot1 == null && t.slot2 == null);
+    }
+
+    [Fact] // job 12, issue 17 items 5 and 8: a new player's sad step leads into the opening chain; the wheel's step arriving mid-chain clears that step's panels
+    public void Tutorial_SadStepLeadsIntoTheChainAndAnotherStepClearsItsPanels()
+    {
+        var t = Tutorial();
+        MainControl.tutorialProgression = 0;
+        TutorialHandler.tutorialLevel = 12;
+        TutorialHandler.initiate = true;
+        Run(60);
+        Assert.True(t.sadNotice.gameObject.activeSelf);
+        t.okStart();
+        Until(() => t.sadP == null);
+        Run(1);
+        Assert.True(TutorialHandler.initiate && t.controlTutorial.gameObject.activeSelf);
+        t.okStart();
+        Until(() => TutorialHandler.tutorialLevel == 1);
+        Run(1);
+        TutorialHandler.tutorialLevel = 5;
+        Run(1);
+        Assert.True(t.target == null && t.power == null && t.wheel.gameObject.activeSelf);
     }
 
     [Theory] // job 12 (+ issue 8 item 9): each mode's step shows its own text and records its own digit
